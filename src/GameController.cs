@@ -243,6 +243,8 @@ public class GameController : MonoBehaviour
         textCarteiraPlayer.text = "Grana: " + CarteiraPlayer.ToString();
 
         GameObject mensagem = Instantiate(textMensagemEvento, CanvasUI);
+        // The template is hidden 0.1 s after each event, so the copy is shown here.
+        mensagem.SetActive(true);
         mensagem.GetComponent<Text>().text = valor.ToString() + "+";
         mensagem.GetComponent<Text>().color = new Color(0.9411765f, 0.9411765f, 0.4705882f, 1);
     }

@@ -121,7 +121,7 @@ public class Serradeira : MonoBehaviour
         {
             estrutura.listaRecursos[indiceMadeira.Value].quantidade += 1;
             // The label is rewritten only while the open structure inventory is a sawmill.
-            if (Inventario.inventario.abrirInventarioEstrutura && Inventario.inventario.estrutura.tipoEstrutura == ConstrucaoSO.TipoEstrutura.SerradeiraMadeira)
+            if (Inventario.inventario.abrirInventarioEstrutura && Inventario.inventario.estrutura.tipoEstrutura == GameController.Estrutura.Serradeira)
             {
                 estrutura.listaRecursos[indiceMadeira.Value].slotInventarioUI.textQtd.text = estrutura.listaRecursos[indiceMadeira.Value].quantidade.ToString();
             }
@@ -138,7 +138,7 @@ public class Serradeira : MonoBehaviour
             estrutura.listaRecursos.Add(recurso);
 
             // With the panel closed no UI slot is made, and slotInventarioUI stays null.
-            if (Inventario.inventario.abrirInventarioEstrutura && Inventario.inventario.estrutura.tipoEstrutura == ConstrucaoSO.TipoEstrutura.SerradeiraMadeira)
+            if (Inventario.inventario.abrirInventarioEstrutura && Inventario.inventario.estrutura.tipoEstrutura == GameController.Estrutura.Serradeira)
             {                
                 GameObject goSlot = Instantiate(GameController.gameController.slotInventarioUIPrefab, Inventario.inventario.contentEstrutura);
                 goSlot.GetComponent<SlotInventarioUI>().recurso = recurso;
