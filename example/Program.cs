@@ -12,10 +12,10 @@ using Object = UnityEngine.Object;
 
 public class Host
 {
-    public GameObject player, canvas, bancada, serradeira;
-    public Inventario inventario;
-    public GameController gameController;
-    GameObject panelPlayer, panelEstrutura, mouseOver;
+    public GameObject player, bancada, serradeira;
+    readonly Inventario inventario;
+    readonly GameObject canvas, panelPlayer, panelEstrutura;
+    GameObject mouseOver;
     readonly HashSet<GameObject> noticesShown = new HashSet<GameObject>();
 
     public static void Main()
@@ -127,7 +127,7 @@ public class Host
         }
 
         GameObject goController = Obj("GameController", null, Vector3.zero, typeof(GameController));
-        gameController = goController.GetComponent<GameController>();
+        var gameController = goController.GetComponent<GameController>();
         gameController.marreta = marreta;
         gameController.listaItem = new List<Item> { radio, relogio };
         gameController.GOMadeira = goMadeira;

@@ -98,7 +98,8 @@ public class JobTests
         string tela = Run("key I");
         Assert.Contains("  Inventario\n    [Madeira] 3\n    [Metal] 1", tela);
         Assert.DoesNotContain("Estrutura", tela);
-        tela = Run("click FecharInventarioPlayer", "axis -1 0 90", "key I", "click slot 1", "click TransfereRecurso_p_Estrutura");
+        Assert.Contains("Abrir inventario aperte I", Run("click FecharInventarioPlayer", "axis -1 0 90"));
+        tela = Run("key I", "click slot 1", "click TransfereRecurso_p_Estrutura");
         Assert.Contains("  Inventario\n    [Madeira] 3\n  Estrutura\n    [Metal] 1", tela);
         tela = Run("click slotE 0", "click TransfereRecurso_p_Player");
         Assert.Contains("  Inventario\n    [Madeira] 3\n    [Metal] 1\n  Estrutura\n", tela);

@@ -21,7 +21,6 @@ namespace UnityEngine
             objects.Clear();
             toDestroy.Clear();
             underMouse = null;
-            Time.frameCount = 0;
             Application.isPlaying = true;
             Input.Clear();
             Random.InitState(0);
@@ -54,7 +53,6 @@ namespace UnityEngine
             MouseOver();
             foreach (Object o in toDestroy.ToList()) { Remove(o); }
             toDestroy.Clear();
-            Time.frameCount++;
         }
 
         static bool Live(Behaviour b) => b.enabled && !b.destroyed && b.gameObject.InScene && b.gameObject.activeInHierarchy;

@@ -117,8 +117,6 @@ namespace UnityEngine
             foreach (Type t in types.Where(t => !typeof(Transform).IsAssignableFrom(t))) { AddComponent(t); }
         }
 
-        public GameObject gameObject => this;
-        public bool activeSelf => active;
         public bool activeInHierarchy => active && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
         public void SetActive(bool value) { active = value; }
         public bool CompareTag(string t) => tag == t;
@@ -144,7 +142,6 @@ namespace UnityEngine
         public GameObject gameObject => owner;
         public override string name { get => owner.name; set => owner.name = value; }
         public Transform transform => owner.transform;
-        public string tag => owner.tag;
         public bool CompareTag(string t) => owner.CompareTag(t);
         public T GetComponent<T>() => owner.GetComponent<T>();
     }

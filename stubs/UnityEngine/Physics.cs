@@ -24,7 +24,6 @@ namespace UnityEngine
     public struct RaycastHit
     {
         public Collider collider;
-        public Vector3 point;
         public float distance;
     }
 
@@ -60,7 +59,7 @@ namespace UnityEngine
                     far = MathF.Min(far, MathF.Max(t1, t2));
                 }
                 if (inside || near > far || near >= hit.distance) { continue; }
-                hit = new RaycastHit { collider = box, distance = near, point = ray.origin + ray.direction * near };
+                hit = new RaycastHit { collider = box, distance = near };
             }
             return hit.collider != null;
         }
