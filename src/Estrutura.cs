@@ -116,14 +116,14 @@ public class Estrutura : MonoBehaviour
     {
         if(tipoEstrutura == GameController.Estrutura.Serradeira)
         {
-            // Nothing happens until an inventory structure has been set, which avoids a null
-            // dereference below.
+            // Nothing happens until an inventory structure has been set.
             if (Inventario.inventario.estrutura == null){return;}
-            // Cutting needs a branch in this saw's list, an open saw as current structure, and the
-            // saw's previous animation finished; GetChild(0) assumes the real model is in the
-            // slot.
+            // Cutting needs a branch in this saw's list, this saw's inventory open, and the saw's
+            // previous animation finished; while it is moved the ghost in the slot has no
+            // Serradeira, so nothing is cut.
             if (VerificaSeContemRecursoEstrutura(GameController.Recurso.Galho, out int? nDaLista) &&
-                Inventario.inventario.estrutura.tipoEstrutura == GameController.Estrutura.Serradeira 
+                Inventario.inventario.estrutura == this && Inventario.inventario.abrirInventarioEstrutura
+                && slotPrefabEstrutura.GetChild(0).GetComponent<Serradeira>() != null
                 && slotPrefabEstrutura.GetChild(0).GetComponent<Serradeira>().boolAnimacaoTerminou)
             {
                 

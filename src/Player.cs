@@ -353,8 +353,8 @@ public class Player : MonoBehaviour
             {
                 //Player pegando estrutura
                 DescarregarCarga descarregar_Carga = hit.collider.GetComponent<DescarregarCarga>();
-                // Placing needs an empty table and something in hand.
-                if (descarregar_Carga.item == null && carryingObjects)
+                // Placing needs an empty table and an item in hand; a carried structure is not one.
+                if (descarregar_Carga.item == null && carryingObjects && transfItemNaMao.GetComponent<Item>() != null)
                 {
                     GameController.gameController.EnviarMensagemRegra("Colocar item aperte E");
 

@@ -120,8 +120,8 @@ public class Serradeira : MonoBehaviour
         if (estrutura.VerificaSeContemRecursoEstrutura(GameController.Recurso.Madeira, out indiceMadeira))
         {
             estrutura.listaRecursos[indiceMadeira.Value].quantidade += 1;
-            // The label is rewritten only while the open structure inventory is a sawmill.
-            if (Inventario.inventario.abrirInventarioEstrutura && Inventario.inventario.estrutura.tipoEstrutura == GameController.Estrutura.Serradeira)
+            // The label is rewritten only while this sawmill's inventory is open.
+            if (Inventario.inventario.abrirInventarioEstrutura && Inventario.inventario.estrutura == estrutura)
             {
                 estrutura.listaRecursos[indiceMadeira.Value].slotInventarioUI.textQtd.text = estrutura.listaRecursos[indiceMadeira.Value].quantidade.ToString();
             }
@@ -137,8 +137,8 @@ public class Serradeira : MonoBehaviour
             recurso.tipoRecurso = GameController.Recurso.Madeira;
             estrutura.listaRecursos.Add(recurso);
 
-            // With the panel closed no UI slot is made, and slotInventarioUI stays null.
-            if (Inventario.inventario.abrirInventarioEstrutura && Inventario.inventario.estrutura.tipoEstrutura == GameController.Estrutura.Serradeira)
+            // With this sawmill's panel closed no UI slot is made, and slotInventarioUI stays null.
+            if (Inventario.inventario.abrirInventarioEstrutura && Inventario.inventario.estrutura == estrutura)
             {                
                 GameObject goSlot = Instantiate(GameController.gameController.slotInventarioUIPrefab, Inventario.inventario.contentEstrutura);
                 goSlot.GetComponent<SlotInventarioUI>().recurso = recurso;

@@ -1,3 +1,4 @@
+using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -175,6 +176,43 @@ public class JobTests
         string tela = Run(AbrirSerradeira, new[] { "key E", "wait 125", "key E", "wait 125" });
         Assert.Contains("Estrutura\n    [Madeira] 2\n", tela);
         Assert.Single(host.serradeira.GetComponent<Estrutura>().listaRecursos);
+    }
+
+    [Fact]
+    public void OnlyTheOpenSawWithItsModelInPlaceCuts()
+    {
+        Run(AbrirSerradeira, new[] { "click FecharInventarioEstrutura", "key E", "wait 125" });
+        Assert.Equal(2, host.serradeira.GetComponent<Estrutura>().listaRecursos[0].quantidade);
+
+        TextWriter stderr = System.Console.Error;
+        var erros = new StringWriter();
+        System.Console.SetError(erros);
+        try { Run("key I", "key M", "wait 2"); }
+        finally { System.Console.SetError(stderr); }
+        Assert.Equal("", erros.ToString());
+    }
+
+    [Fact]
+    public void ASawsWoodShowsOnlyInItsOwnPanel()
+    {
+        GameObject comMadeira = Object.Instantiate(host.serradeira), semMadeira = Object.Instantiate(host.serradeira);
+        comMadeira.transform.position = new Vector3(-10, 0, 8);
+        semMadeira.transform.position = new Vector3(10, 0, 8);
+        // Each cut is started as E at that saw starts it.
+        comMadeira.GetComponentInModel<Serradeira>().ativarSerras = true;
+        Run(new[] { "wait 125" }, AbrirSerradeira);
+        comMadeira.GetComponentInModel<Serradeira>().ativarSerras = true;
+        semMadeira.GetComponentInModel<Serradeira>().ativarSerras = true;
+        Assert.Contains("Estrutura\n    [Galho] 2\njogador", Run("wait 125"));
+        Assert.True(comMadeira.GetComponentInModel<Serradeira>().boolAnimacaoTerminou);
+    }
+
+    [Fact]
+    public void ACarriedStructureIsNotPutOnATable()
+    {
+        Assert.DoesNotContain("Colocar item", Run("axis 1 0 90", "key M", "axis -1 0 190"));
+        Run("key E");
+        Assert.Null(host.bancada.GetComponent<DescarregarCarga>().slotObjeto.GetComponent<Item>());
     }
 
     [Fact]
