@@ -208,7 +208,7 @@ public class Player : MonoBehaviour
     {
         // Checaremos os colliders proximos, em uma esfera de raio proximityRadius, que estejam em um ponto
         // en uma posição na frente do player, para que os NPCs sejam identificados
-        Collider[] colliders = (Physics.OverlapSphere(this.transform.position + this.transform.forward + this.transform.up, proximityRadius));
+        Collider[] colliders = Physics.OverlapSphere(this.transform.position + this.transform.forward + this.transform.up, proximityRadius);
 
         //Usamos um foreach para percorrer os colliders
         foreach (Collider col in colliders)
@@ -315,10 +315,10 @@ public class Player : MonoBehaviour
         if (item == null && estrutura == null)
         {
             carryingObjects = false;
-            if (transfItemNaMao.transform.childCount > 0)
+            if (transfItemNaMao.childCount > 0)
             {
                 // A model left with no Item or Estrutura behind it is removed.
-                Destroy(transfItemNaMao.transform.GetChild(0).gameObject);
+                Destroy(transfItemNaMao.GetChild(0).gameObject);
             }
         }
         else
@@ -328,7 +328,7 @@ public class Player : MonoBehaviour
             {
                 // The model is spawned only when the hand has no child, so it appears once;
                 // item.transform is transfItemNaMao.
-                if (transfItemNaMao.transform.childCount == 0)
+                if (transfItemNaMao.childCount == 0)
                 {
                     if (item.isBroken)
                     {
@@ -362,7 +362,7 @@ public class Player : MonoBehaviour
                     {
                         Item item = transfItemNaMao.GetComponent<Item>();
                         //copiando as informacoes do item para a mesa
-                        Item novoItem = descarregar_Carga.slotObjeto.gameObject.AddComponent<Item>(); ;
+                        Item novoItem = descarregar_Carga.slotObjeto.gameObject.AddComponent<Item>();
                         novoItem.itemName = item.itemName;
                         novoItem.prefab3dNormal = item.prefab3dNormal;
                         novoItem.prefab3dBroken = item.prefab3dBroken;
@@ -377,9 +377,9 @@ public class Player : MonoBehaviour
                         // an item to repair.
                         descarregar_Carga.item = novoItem;
                         carryingObjects = false;
-                        Destroy((transfItemNaMao.GetComponent<Item>()));
+                        Destroy(transfItemNaMao.GetComponent<Item>());
                         // item.transform is the hand, so this removes the held model.
-                        Destroy((item.transform.GetChild(0).gameObject));
+                        Destroy(item.transform.GetChild(0).gameObject);
 
                         // The needed-resources panel is refreshed only while a structure inventory
                         // is open.
