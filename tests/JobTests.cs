@@ -7,7 +7,7 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>
-/// One test a job of the design, through the start's scene and frame loop, then the rules and
+/// One test a job, through the start's scene and frame loop, then the rules and
 /// branches that the jobs rest on.
 /// </summary>
 public class JobTests
@@ -32,7 +32,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job01_CustomersArriveAtTheCounterOneEveryInterval()
+    public void CustomersArriveAtTheCounterOneEveryInterval()
     {
         Assert.Contains("cliente (0.00, 0.00, -3.00) Radio quebrado esperando", Run("wait 240"));
         Assert.Single(host.Run("wait 2100").Split("| cliente").Skip(1));
@@ -40,7 +40,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job02_AxesWalkTheTurnedPlayerShiftDoublesAndAnOpenPanelStopsIt()
+    public void AxesWalkTheTurnedPlayerShiftDoublesAndAnOpenPanelStopsIt()
     {
         Assert.Contains("jogador (0.00, 0.00, -1.00)", Run("axis 0 1 20"));
         Assert.True(host.player.GetComponent<Animator>().GetBool("isWalking"));
@@ -51,7 +51,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job03_ETakesTheOrderIntoThePlayersHand()
+    public void ETakesTheOrderIntoThePlayersHand()
     {
         Assert.Contains("Atender cliente aperte E", Run("wait 240", "axis 0 1 20"));
         string tela = Run("key E");
@@ -62,7 +62,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job04_TheBenchTakesTheItemShowsItsNeedsAndGivesItBack()
+    public void TheBenchTakesTheItemShowsItsNeedsAndGivesItBack()
     {
         Assert.Contains("Colocar item aperte E", Run(Atender, IrABancada));
         string tela = Run("key E", "key I");
@@ -72,7 +72,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job05_HoldingRWithTheResourcesRepairsTheItemAndUsesThem()
+    public void HoldingRWithTheResourcesRepairsTheItemAndUsesThem()
     {
         Assert.Contains("Consertar pressione R", Run(Atender, IrABancada, new[] { "key E" }, AbastecerBancada));
         string tela = Run("key R 100");
@@ -85,7 +85,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job06_TheRepairedItemIsPaidAndTheCustomerLeaves()
+    public void TheRepairedItemIsPaidAndTheCustomerLeaves()
     {
         string tela = Run(Atender, IrABancada, new[] { "key E" }, AbastecerBancada, new[] { "key R 210", "key E" }, IrAoCliente, new[] { "key E" });
         Assert.Contains("Grana: 30\n30+", tela);
@@ -94,7 +94,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job07_PanelsShowTheStacksAndTheButtonsMoveThemBothWays()
+    public void PanelsShowTheStacksAndTheButtonsMoveThemBothWays()
     {
         string tela = Run("key I");
         Assert.Contains("  Inventario\n    [Madeira] 3\n    [Metal] 1", tela);
@@ -108,7 +108,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job08_TheSawCutsOneBranchIntoOneWood()
+    public void TheSawCutsOneBranchIntoOneWood()
     {
         string tela = Run(AbrirSerradeira);
         Assert.Contains("[barra serradeira]", tela);
@@ -119,7 +119,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job09_AStructureIsCarriedAsAGhostAndPlacedOnAMarker()
+    public void AStructureIsCarriedAsAGhostAndPlacedOnAMarker()
     {
         string tela = Run("axis 1 0 90", "key M", "axis -1 0 30", "axis 0 -1 40");
         Assert.Contains("mao: Serradeira (fantasma azul)", tela);
@@ -130,7 +130,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job10_RightClickOnABenchShowsTheMenuUntilEightSecondsOrTheMouseLeaves()
+    public void RightClickOnABenchShowsTheMenuUntilEightSecondsOrTheMouseLeaves()
     {
         Assert.Contains("[menu botao direito]", Run("mouse Bancada", "rclick", "wait 470"));
         Assert.DoesNotContain("[menu botao direito]", Run("wait 10"));
@@ -139,7 +139,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job11_EscapeQuits()
+    public void EscapeQuits()
     {
         Run("key Escape");
         Assert.False(Application.isPlaying);
